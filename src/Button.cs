@@ -487,4 +487,17 @@ public class ButtonEffectBase
         Color = mainColor;
     }
 }
+
+/// <summary>
+/// A look for the button itself and for its child objects.
+/// </summary>
+[System.Serializable]
+public class ButtonEffects : ButtonEffectBase
+{
+    public List<ButtonEffectBase> ChildObjects = new List<ButtonEffectBase>();
+
+    public ButtonEffects() : base() { }
+
+    public ButtonEffects(bool disable) : base(disable) { }
+}
 #endregion

@@ -135,6 +135,7 @@ public class ButtonScript : MonoBehaviour
 
 	void Start()
 	{
+		setDefaults();
 		GameEngine.CurrentLayer = "MainMenuScreen";
 
 		ButtonObserver();
@@ -258,15 +259,14 @@ public class ButtonScript : MonoBehaviour
     
 	IEnumerator ShareButton()
 	{
-		// Each share text is used once before the list refills. Because Random.Range's upper bound
-		// is exclusive, the last remaining text is never picked while more than one is left.
+		// Each share text is used once before the list refills.
 		if (gameShareTextIn.Count <= 0)
 		{
 			gameShareTextIn.Clear();
 			gameShareTextIn.AddRange(gameShareText);
 		}
 		yield return new WaitForSeconds(0);
-		int NoIn = UnityEngine.Random.Range(0, gameShareTextIn.Count - 1);
+		int NoIn = UnityEngine.Random.Range(0, gameShareTextIn.Count);
 		StoreScript.SocialSharing(gameShareTextIn[NoIn]);
 		gameShareTextIn.RemoveAt(NoIn);
 	}
@@ -293,6 +293,7 @@ public class ButtonScript : MonoBehaviour
 			yield break;
 		}
 
+		StoreScript.storelayer = GameEngine.CurrentLayer;
 		GameEngine.CurrentLayer = "VideoAd";
 		yield return new WaitForSeconds(0.3f);
 		StoreScript.adMobVideoCall();
@@ -494,6 +495,9 @@ public class ButtonScript : MonoBehaviour
 
 	void ButtonObserver()
 	{
+		SingletonAuto<NotificationCentre>.Me.AddObserver(this, "SettingButton");
+		SingletonAuto<NotificationCentre>.Me.AddObserver(this, "GameCenterButton");
+		SingletonAuto<NotificationCentre>.Me.AddObserver(this, "WatchVideoButton");
 	}
     
 	/// <summary>
@@ -508,10 +512,9 @@ public class ButtonScript : MonoBehaviour
 
 		if (HitObj != null)
 		{
-			// HitObjScaleDownFunc grew z by half of its absolute value, so taking away the whole
-			// absolute value does not restore it exactly. For example, z = 1 becomes 1.5 and then
-			// 0.
-			float zScale = Mathf.Abs(HitObj.transform.localScale.z);
+			// HitObjScaleDownFunc grew z by half, so taking away a third restores it. For example,
+			// z = 1 becomes 1.5 and then 1 again.
+			float zScale = Mathf.Abs(HitObj.transform.localScale.z / 3);
 			HitObj.transform.localScale = new Vector3(HitObj.transform.localScale.x, HitObj.transform.localScale.y, HitObj.transform.localScale.z - zScale);
 		}
 
@@ -974,10 +977,7 @@ public class ButtonScript : MonoBehaviour
 				// Finishing a timed puzzle adds the seconds left to the score. For example,
 				// finishing with 137 on the clock adds 137 points.
 				score += TimerValue;
-				// Random.Range with int bounds excludes the upper bound, so the last entry of
-				// TimeModeLevelNoIn is never chosen. With 3 entries, only indexes 0 and 1 can come
-				// up.
-				tmpVal = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count - 1);
+				tmpVal = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count);
 				TimedNo = GamePlayScripts.Instance.TimeModeLevelNoIn[tmpVal];
 				// The pool is drawn without repeats, and it is refilled from TimeModeLevelNo once
 				// only one entry is left. An empty pool would throw at the index above.
@@ -995,7 +995,7 @@ public class ButtonScript : MonoBehaviour
 			{
 				if (TimedSkipFlag == "Skip")
 				{
-					tmpVal = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count - 1);
+					tmpVal = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count);
 					TimedNo = GamePlayScripts.Instance.TimeModeLevelNoIn[tmpVal];
 					if (GamePlayScripts.Instance.TimeModeLevelNoIn.Count - 1 <= 0)
 					{
@@ -1012,7 +1012,7 @@ public class ButtonScript : MonoBehaviour
 			else if (TimedSkipFlag == "TimedMode")
 			{
 				score = 0;
-				tmpVal = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count - 1);
+				tmpVal = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count);
 				TimedNo = GamePlayScripts.Instance.TimeModeLevelNoIn[tmpVal];
 				if (GamePlayScripts.Instance.TimeModeLevelNoIn.Count - 1 <= 0)
 				{
@@ -1399,6 +1399,8 @@ public class ButtonScript : MonoBehaviour
 				{
 					if (hit.transform.gameObject.name == "TU_Home")
 					{
+						GamePlayLevelsFlag = false;
+						GamePlayTimerFlag = false;
 						StartCoroutine(MainMenuFunc(null));
 						PlayerPrefs.SetString("Mode", string.Empty);
 					}

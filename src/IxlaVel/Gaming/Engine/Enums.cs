@@ -28,6 +28,13 @@ namespace IxlaVel.Gaming.Engine
         public const int SHARING = 30;
         public const int PROFILE_UI = 31;
     }
+    [Serializable]
+    public enum PauseEffect
+    {
+        None,
+        Pause,
+        Unpause
+    }
     public enum AnimationType
     {
         Step,

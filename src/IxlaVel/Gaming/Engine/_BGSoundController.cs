@@ -88,7 +88,7 @@ namespace IxlaVel.Gaming.Engine
 				if (backgroundMusics.Length <=0) {
 					return;
 				}
-				AudioPlayBG (Random.Range(0,backgroundMusics.Length-1));
+				AudioPlayBG (Random.Range(0,backgroundMusics.Length));
 				break;
 			}
 		}
