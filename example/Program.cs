@@ -245,13 +245,13 @@ public static class Program
         List<Transform>[] targets = { script.MainMBoxesTrans, script.LevelSBoxesTrans, script.GamePBoxesTrans, script.SettingSBoxesTrans, script.StoreSBoxesTrans, script.TimeUpTrans };
         for (int i = 0; i < 6; i++)
         {
-            GameObject box = Make("BGBox_" + i, script.BGBoxes, -4 + i * 1.6f, -8, false);
+            GameObject box = Make("BGBox_" + i, script.BGBoxes, -4 + i * 1.6f, -9, false);
             box.AddComponent<Renderer>();
             box.AddComponent<BoxesMoveScripts>();
             script.BGBoxesTrans.Add(box.transform);
             for (int list = 0; list < targets.Length; list++)
             {
-                targets[list].Add(Make("BoxTarget_" + list + "_" + i, null, -4 + i * 1.6f, -8 + list * 3 + i % 2, false).transform);
+                targets[list].Add(Make("BoxTarget_" + list + "_" + i, null, -4 + i * 1.6f, -6 + list * 3 + i % 2, false).transform);
             }
         }
         GameObject followCamera = Make("BGCamera", null, 0, 0, false);
