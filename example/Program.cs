@@ -44,20 +44,19 @@ public static class Program
 
     // A mouse press on one frame and its release on the next, over the active object of that name
     // that has a collider.
-    public static bool Tap(string name)
+    public static void Tap(string name)
     {
         GameObject target = Host.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy && o.GetComponent<BoxCollider>() != null);
         if (target == null)
         {
             Console.WriteLine("nothing to tap named " + name);
-            return false;
+            return;
         }
         Input.mousePosition = UICamera.WorldToScreenPoint(target.transform.position);
         Input.mouseButtonHeld = true;
         Host.Step(FrameSeconds);
         Input.mouseButtonHeld = false;
         Host.Step(FrameSeconds);
-        return true;
     }
 
     public static void Show()

@@ -45,7 +45,6 @@ public class GameTests : IDisposable
 
     void StartGame(int helpLevels = 0, int levelNumbers = 1, int coins = 0)
     {
-        Program.Wait(0);
         PlayerPrefs.SetInt("HelpLevels", helpLevels);
         PlayerPrefs.SetInt("LevelNumbers", levelNumbers);
         PlayerPrefs.SetInt("Coins", coins);
@@ -316,8 +315,12 @@ public class GameTests : IDisposable
 
         game.OP_SFXCheckFunc("Yes");
         Assert.True(SoundController.IsMute);
+        output.GetStringBuilder().Clear();
+        Program.Tap("OP_MusicsBtn");
+        Assert.DoesNotContain("sound:", output.ToString());
         Program.Tap("OP_SFXBtn");
         Assert.False(SoundController.IsMute);
+        Assert.Contains("sound: ButtonClick", output.ToString());
         Program.Tap("OP_HomeBtn");
         Program.Wait(1);
         Assert.Equal("MainMenuScreen", GameEngine.CurrentLayer);
@@ -375,8 +378,10 @@ public class GameTests : IDisposable
     public void SettingButtonSlidesThePanelOpenAndShut()
     {
         StartGame();
+        output.GetStringBuilder().Clear();
         Program.Tap("settingButton");
         Program.Wait(1);
+        Assert.Equal(2, output.ToString().Split("sound: ButtonClick").Length - 1);
         Assert.True(game.settingButtonRestore.activeSelf);
         Assert.Equal(420f, game.settingButtonBg.GetComponent<exSpriteBorder>().width);
         Program.Tap("settingButton");
