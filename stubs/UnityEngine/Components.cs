@@ -24,7 +24,7 @@ namespace UnityEngine
     {
         private Material ownMaterial;
 
-        public Material material { get { return ownMaterial ?? (ownMaterial = new Material()); } set { ownMaterial = value; } }
+        public Material material { get { return ownMaterial ?? (ownMaterial = new Material()); } }
 
         // A unit box under the transform's position and lossy scale.
         public Bounds bounds
