@@ -696,6 +696,8 @@ public class ButtonScript : MonoBehaviour
 				TimeUpScreen.SetActive(true);
 				CongratulationScreen.transform.position = new Vector3(CongratulationScreen.transform.position.x, 50, CongratulationScreen.transform.position.z);
 				CongratulationScreen.SetActive(false);
+
+				TU_PointsText.text = PlayerPrefs.GetInt("Coins").ToString();
 			}
 
 			iTween.FadeTo(WhitePatch.gameObject, iTween.Hash("a", 0f, "time", 1.5f, "easetype", iTween.EaseType.easeOutExpo));

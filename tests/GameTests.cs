@@ -225,6 +225,7 @@ public class GameTests : IDisposable
         Program.Wait(215);
         Assert.Equal("GameOverScreen", GameEngine.CurrentLayer);
         Assert.Equal("Score " + game.score, game.TU_ScoreText.text);
+        Assert.Equal(PlayerPrefs.GetInt("Coins").ToString(), game.TU_PointsText.text);
         Assert.Equal(game.score, PlayerPrefs.GetInt("Best"));
         Assert.Contains("leaderboard: " + game.score + " to " + ButtonScript.GameCenterID, output.ToString());
 
