@@ -9,7 +9,8 @@ using System.Linq;
 using IxlaVel.Gaming.Engine;
 using UnityEngine;
 
-// The background music of the engine library, which the library's caller derives.
+// The background music of the engine library, which the library's caller derives; the music
+// example below runs it.
 public class MusicController : _BGSoundController { }
 
 public static class Program
@@ -17,8 +18,13 @@ public static class Program
     public const float FrameSeconds = 1f / 30;
     public static Camera UICamera;
 
-    public static void Main()
+    public static void Main(string[] args)
     {
+        if (args.Length > 0 && args[0] == "music")
+        {
+            MusicExample();
+            return;
+        }
         BuildScene();
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -35,6 +41,31 @@ public static class Program
                 default: Console.WriteLine("commands: tap NAME, wait SECONDS, show, offline, online"); break;
             }
         }
+    }
+
+    // The engine library's background music on its own: `dotnet run --project example -- music`.
+    static void MusicExample()
+    {
+        Host.Reset();
+        Application.loadedLevelName = "MainMenu";
+        GameObject musicObject = new GameObject("Music");
+        AudioSource source = musicObject.AddComponent<AudioSource>();
+        MusicController music = musicObject.AddComponent<MusicController>();
+        music.BGDefault = Clip("MenuMusic");
+        music.BGMusics = new[] { Clip("Music_1"), Clip("Music_2"), Clip("Music_3") };
+        Action<string> print = step =>
+        {
+            Wait(FrameSeconds * 2);
+            Console.WriteLine(step + ": " + (source.isPlaying ? source.clip.name : "nothing") + " volume=" + source.volume + (source.mute ? " (muted)" : string.Empty));
+        };
+        print("scene MainMenu");
+        Application.loadedLevelName = "GamePlay";
+        _BGSoundController.ChangeBGSound();
+        print("scene GamePlay");
+        _BGSoundController.SetMusicVolume(50);
+        print("SetMusicVolume(50)");
+        _BGSoundController.IsMute = true;
+        print("IsMute = true");
     }
 
     public static void Wait(float seconds)
@@ -121,12 +152,6 @@ public static class Program
         sound.SFXClips = new[] { sound.ButtonClick, sound.Swoop, sound.GameOver };
         sound.BGSound = Make("BGSound", soundObject, 0, 0, false).AddComponent<AudioSource>();
         sound.BGSound.clip = Clip("GameMusic");
-
-        GameObject musicObject = Make("Music", null, 0, 0, false);
-        musicObject.AddComponent<AudioSource>();
-        MusicController music = musicObject.AddComponent<MusicController>();
-        music.BGDefault = Clip("MenuMusic");
-        music.BGMusics = new[] { Clip("Music_1"), Clip("Music_2"), Clip("Music_3") };
 
         GameObject game = Make("ButtonScript", null, 0, 0, false);
         ButtonScript script = game.AddComponent<ButtonScript>();
