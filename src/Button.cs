@@ -30,6 +30,7 @@ public class Button : MonoBehaviour
     [HideInInspector]
     public int FingerID = -1;
     private Vector2 touchDown;
+    private Vector2 pressStart;
     private Vector2 touchUp;
     private Vector2 touchPress;
     private Vector2 touchPosition;
@@ -160,13 +161,14 @@ public class Button : MonoBehaviour
     /// </summary>
     private void CheckButtonEvents(int touchId = -1)
     {
+        if (isTouchDown) pressStart = touchDown;
         if (isTouchUp && !IsClickOnDragSlide)
         {
             // The drag threshold is 2.5% of the screen width on both axes. For example, on a
             // screen 1080 pixels wide, a release 27 or more pixels away from the down point in x
             // or y counts as a drag.
-            if (Mathf.Abs(touchDown.x - touchUp.x) >= Screen.width * 0.025f
-                || Mathf.Abs(touchDown.y - touchUp.y) >= Screen.width * 0.025f)
+            if (Mathf.Abs(pressStart.x - touchUp.x) >= Screen.width * 0.025f
+                || Mathf.Abs(pressStart.y - touchUp.y) >= Screen.width * 0.025f)
             {
                 isDrag = true;
             }
@@ -414,7 +416,7 @@ public class Button : MonoBehaviour
         {
             if (eff.IsEffect)
             {
-                chkSpriteRenderChild = eff.Child.GetComponent<SpriteRenderer>();
+                chkSpriteRenderChild = eff.Child != null ? eff.Child.GetComponent<SpriteRenderer>() : null;
                 if (chkSpriteRenderChild)
                 {
                     chkSpriteRenderChild.color = eff.Color;

@@ -83,14 +83,20 @@ public class EngineTests : IDisposable
     }
 
     [Fact]
-    public void ADragIsNoClickAndAReleaseOutsideCancels()
+    public void WithTheDragCheckATapClicksADragDoesNotAndAReleaseOutsideCancels()
     {
         button.IsClickOnDragSlide = false;
+        Vector2 point = camera.WorldToScreenPoint(Vector3.zero);
+        Input.touches = new[] { new Touch { fingerId = 3, position = point, phase = TouchPhase.Began } };
+        Host.Step(0.1f);
+        Input.touches = new[] { new Touch { fingerId = 3, position = point, phase = TouchPhase.Ended } };
+        Host.Step(0.1f);
+        Input.touches = new Touch[0];
         Mouse(0, true);
         Mouse(0.4f, false);
         Mouse(0, true);
         Mouse(3, false);
-        Assert.Equal(new[] { "Down", "Down", "Cancel" }, Observer.Heard);
+        Assert.Equal(new[] { "Down", "Click by Ok", "Down", "Down", "Cancel" }, Observer.Heard);
     }
 
     [Fact]
