@@ -11,8 +11,8 @@ public class BoxesMoveScripts : MonoBehaviour {
 		TargetPos = transform.position;
 
 	}
-	public void ChangeValue(Transform asd){
-		target = asd;
+	public void ChangeValue(Transform newTarget){
+		target = newTarget;
 		TargetPos = new Vector3 (target.position.x,target.position.y+Random.Range(-1.0f,1.0f),target.position.z);
 	}
 	
