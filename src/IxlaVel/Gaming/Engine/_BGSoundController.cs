@@ -65,17 +65,17 @@ namespace IxlaVel.Gaming.Engine
 			// Copied in Update, so it can lag one frame behind a request.
 			return isPlaying;
 		}
-		public static void SetMusicVolume(float volume01 )
+		public static void SetMusicVolume(float volumePercent )
 		{
 			// Converts percent to the 0 to 1 AudioSource range. For example, 50 becomes 0.5.
 			// Values are not clamped here.
-			volume = volume01 / 100;
+			volume = volumePercent / 100;
 			isVolumeChange = true;
 		}	
 		
 		public static void ChangeBGSound()
 		{
-			switch (Application.loadedLevelName.ToString()) {
+			switch (Application.loadedLevelName) {
 			case "MainMenu":
 			case "Wait":
 				if (defaultBackMusic == null) {
