@@ -266,9 +266,9 @@ public class ButtonScript : MonoBehaviour
 			gameShareTextIn.AddRange(gameShareText);
 		}
 		yield return new WaitForSeconds(0);
-		int NoIn = UnityEngine.Random.Range(0, gameShareTextIn.Count);
-		StoreScript.SocialSharing(gameShareTextIn[NoIn]);
-		gameShareTextIn.RemoveAt(NoIn);
+		int shareIndex = UnityEngine.Random.Range(0, gameShareTextIn.Count);
+		StoreScript.SocialSharing(gameShareTextIn[shareIndex]);
+		gameShareTextIn.RemoveAt(shareIndex);
 	}
     
 	#endregion
@@ -420,10 +420,10 @@ public class ButtonScript : MonoBehaviour
 		iTween.MoveTo(screenName, iTween.Hash("y", inMenu, "time", iTweenTimer + 0.5f, "easetype", iTween.EaseType.easeOutQuad));
 	}
 
-	public void inScreen(GameObject screenName, string layer, string oncompleteMetod)
+	public void inScreen(GameObject screenName, string layer, string oncompleteMethod)
 	{
 		GameEngine.CurrentLayer = layer;
-		iTween.MoveTo(screenName, iTween.Hash("y", inMenu, "time", iTweenTimer + 0.6f, "easetype", iTween.EaseType.easeOutQuad, "onComplete", oncompleteMetod, "onCompletetarget", gameObject, "ignoretimescale", true));
+		iTween.MoveTo(screenName, iTween.Hash("y", inMenu, "time", iTweenTimer + 0.6f, "easetype", iTween.EaseType.easeOutQuad, "onComplete", oncompleteMethod, "onCompletetarget", gameObject, "ignoretimescale", true));
 	}
 
 	public void outScreen(GameObject screenName, string layer)
@@ -432,10 +432,10 @@ public class ButtonScript : MonoBehaviour
 		iTween.MoveTo(screenName, iTween.Hash("y", outMenu, "time", iTweenTimer + 0.5f, "easetype", iTween.EaseType.easeOutQuad));
 	}
 
-	public void outScreen(GameObject screenName, string layer, string oncompleteMetod)
+	public void outScreen(GameObject screenName, string layer, string oncompleteMethod)
 	{
 		GameEngine.CurrentLayer = layer;
-		iTween.MoveTo(screenName, iTween.Hash("y", outMenu, "time", iTweenTimer + 0.5f, "easetype", iTween.EaseType.easeOutQuad, "onComplete", oncompleteMetod, "onCompletetarget", gameObject, "ignoretimescale", true));
+		iTween.MoveTo(screenName, iTween.Hash("y", outMenu, "time", iTweenTimer + 0.5f, "easetype", iTween.EaseType.easeOutQuad, "onComplete", oncompleteMethod, "onCompletetarget", gameObject, "ignoretimescale", true));
 	}
 
 	public void inoutScreen(GameObject inScreenName, GameObject outScreenName, string layer)
@@ -741,8 +741,8 @@ public class ButtonScript : MonoBehaviour
 		// "Prefix_N", and a failed parse leaves LevelsNo at 0.
 		if (!GamePlayTimerFlag && !GamePlayLevelsFlag)
 		{
-			string[] tmp = args.Split('_');
-			int.TryParse(tmp[1], out LevelsNo);
+			string[] nameParts = args.Split('_');
+			int.TryParse(nameParts[1], out LevelsNo);
 			Gp_LevelNoText.text = "Level " + LevelsNo;
 
 			StartCoroutine(GamePlayScripts.Instance.CreateGridFunc(LevelsNo - 1));
@@ -973,14 +973,14 @@ public class ButtonScript : MonoBehaviour
 		}
 		else if (PlayerPrefs.GetString("Mode") == "Timed")
 		{
-			int tmpVal = 0;
+			int poolIndex = 0;
 			if (TimedSkipFlag == "Next")
 			{
 				// Finishing a timed puzzle adds the seconds left to the score. For example,
 				// finishing with 137 on the clock adds 137 points.
 				score += TimerValue;
-				tmpVal = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count);
-				TimedNo = GamePlayScripts.Instance.TimeModeLevelNoIn[tmpVal];
+				poolIndex = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count);
+				TimedNo = GamePlayScripts.Instance.TimeModeLevelNoIn[poolIndex];
 				// The pool is drawn without repeats, and it is refilled from TimeModeLevelNo once
 				// only one entry is left. An empty pool would throw at the index above.
 				if (GamePlayScripts.Instance.TimeModeLevelNoIn.Count - 1 <= 0)
@@ -990,15 +990,15 @@ public class ButtonScript : MonoBehaviour
 				}
 				else
 				{
-					GamePlayScripts.Instance.TimeModeLevelNoIn.RemoveAt(tmpVal);
+					GamePlayScripts.Instance.TimeModeLevelNoIn.RemoveAt(poolIndex);
 				}
 			}
 			else if (TimedSkipFlag == "Skip" || TimedSkipFlag == "Replay")
 			{
 				if (TimedSkipFlag == "Skip")
 				{
-					tmpVal = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count);
-					TimedNo = GamePlayScripts.Instance.TimeModeLevelNoIn[tmpVal];
+					poolIndex = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count);
+					TimedNo = GamePlayScripts.Instance.TimeModeLevelNoIn[poolIndex];
 					if (GamePlayScripts.Instance.TimeModeLevelNoIn.Count - 1 <= 0)
 					{
 						GamePlayScripts.Instance.TimeModeLevelNoIn.Clear();
@@ -1006,7 +1006,7 @@ public class ButtonScript : MonoBehaviour
 					}
 					else
 					{
-						GamePlayScripts.Instance.TimeModeLevelNoIn.RemoveAt(tmpVal);
+						GamePlayScripts.Instance.TimeModeLevelNoIn.RemoveAt(poolIndex);
 					}
 
 				}
@@ -1014,8 +1014,8 @@ public class ButtonScript : MonoBehaviour
 			else if (TimedSkipFlag == "TimedMode")
 			{
 				score = 0;
-				tmpVal = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count);
-				TimedNo = GamePlayScripts.Instance.TimeModeLevelNoIn[tmpVal];
+				poolIndex = UnityEngine.Random.Range(0, GamePlayScripts.Instance.TimeModeLevelNoIn.Count);
+				TimedNo = GamePlayScripts.Instance.TimeModeLevelNoIn[poolIndex];
 				if (GamePlayScripts.Instance.TimeModeLevelNoIn.Count - 1 <= 0)
 				{
 					GamePlayScripts.Instance.TimeModeLevelNoIn.Clear();
@@ -1023,7 +1023,7 @@ public class ButtonScript : MonoBehaviour
 				}
 				else
 				{
-					GamePlayScripts.Instance.TimeModeLevelNoIn.RemoveAt(tmpVal);
+					GamePlayScripts.Instance.TimeModeLevelNoIn.RemoveAt(poolIndex);
 				}
 			}
 			// Every timed action, including "Replay", restarts the clock at 200 seconds.
